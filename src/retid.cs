@@ -1,0 +1,7 @@
+namespace QuavoNia
+{
+    public class retid
+    {
+        public long id { get; set; }
+    }
+}
