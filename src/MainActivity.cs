@@ -48,6 +48,14 @@ namespace QuavoNia
                     StartActivityForResult(atividade,2);
                 };
                 terro=FindViewById<TextView>(Resource.Id.main_erro);
+                lvisitas=FindViewById<ListView>(Resource.Id.main_lvisitas);
+                lvisitas.ItemLongClick+=delegate (object sender,AdapterView.ItemLongClickEventArgs e)
+                {//posição selecionada
+                    pub.visitasel=agenda[e.Position].id;
+                    //iniciar a atualização
+                    atividade=new Intent(this,typeof(avisita));
+                    StartActivityForResult(atividade,3);
+                };
 
                 //criando o banco de dados...
                 bdados.CriarDB();
@@ -75,15 +83,6 @@ namespace QuavoNia
 
                 tservidor.Text=pub.configura.servidor.Trim()+" - v"+pub.versao;
                 tprof.Text=pub.configura.profissional.ToString("0")+"-"+pub.configura.profnome.Trim();
-
-                lvisitas=FindViewById<ListView>(Resource.Id.main_lvisitas);
-                lvisitas.ItemLongClick+=delegate (object sender,AdapterView.ItemLongClickEventArgs e)
-                {//posição selecionada
-                    pub.visitasel=agenda[e.Position].id;
-                    //iniciar a atualização
-                    atividade=new Intent(this,typeof(avisita));
-                    StartActivityForResult(atividade,3);
-                };
 
                 //carregar locais de trabalho
                 MontarAgenda();

@@ -308,8 +308,10 @@ public class lotesadapter : BaseAdapter<listalotes>
         var item = _items[position];
         if (convertView == null)
         {
-            LayoutInflater.FromContext(_context);
+            convertView = LayoutInflater.FromContext(_context).Inflate(Resource.Layout.adapterlotes, parent, false);
         }
+        convertView.FindViewById<TextView>(Resource.Id.idlote).Text = item.id.ToString("000");
+        convertView.FindViewById<TextView>(Resource.Id.culturalote).Text = item.cultura.Trim();
 
         return convertView;
     }

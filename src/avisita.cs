@@ -271,6 +271,7 @@ namespace QuavoNia
                                     Task.Run(() => GravarFoto(bm, 3)).Wait();
                                     break;
                             }
+                            pub.GravarFoto(bm, nfoto);
                         }
                         bmr = null;
                         bm = null;
@@ -414,7 +415,12 @@ namespace QuavoNia
                         pub.Alerta(this, "Erro atualizando ID condicoes gerais...");
                         return false;
                     }
-                    comando = "UPDATE visitas_fotos SET visita = " + novovisita.ToString() + " WHERE visita = " + pub.visitasel.ToString() + ";";
+                    comando = "UPDATE visita_fotos SET visita = " + novovisita.ToString() + " WHERE visita = " + pub.visitasel.ToString() + ";";
+                    if (!bdados.ExecutarCMD(comando))
+                    {
+                        pub.Alerta(this, "Erro atualizando ID fotos...");
+                        return false;
+                    }
                     pub.visitasel = novovisita;
                     estavisita.id = novovisita;
                     //gravar na central

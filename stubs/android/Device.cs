@@ -42,6 +42,8 @@ namespace StandIn
                 CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("pt-BR");
             resources = activity.Assembly.GetType("_Microsoft.Android.Resource.Designer.ResourceConstant");
             folder = Path.GetDirectoryName(activity.Assembly.Location);
+            // The app's own data folder, which Android makes when the app is installed.
+            Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create);
             queue.Clear();
             Activities.Clear();
             Dialogs.Clear();
