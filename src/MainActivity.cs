@@ -209,9 +209,9 @@ namespace QuavoNia
                         return;
                     }
 
-                    terro.Text="+++TERMINADO+++";
                     //carregar locais de trabalho
                     MontarAgenda();
+                    terro.Text="+++TERMINADO+++";
                 });
 
                 alerta.Show();

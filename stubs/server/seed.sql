@@ -12,6 +12,7 @@ INSERT INTO jtestes.enderecos (Id, Codigo, Tipo, Fantasia, IE, CEP, Logradouro, 
     (13, 3, 'E', 'Escritório', '', 38740000, 'Rua Central, 100', 'Centro', 'MG');
 INSERT INTO jtestes.cli_culturas VALUES (100, 10, 52.5, 1), (101, 11, 30, 2), (102, 11, 12.75, 1), (103, 12, 8, 2);
 
+INSERT INTO agrovisitas.visita VALUES (1, 100, '2026-11-10 08:00:00', 7, 'S', '2026-11-10', 'Visita de rotina', NULL);
 INSERT INTO agrovisitas.culturas VALUES (1, 'Soja', 'Glycine max', 'Grãos'), (2, 'Milho', 'Zea mays', 'Grãos'),
     (3, 'Café', 'Coffea arabica', 'Perenes');
 INSERT INTO agrovisitas.variantes VALUES
