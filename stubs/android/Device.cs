@@ -114,9 +114,10 @@ namespace StandIn
             Run();
         }
 
-        // What the user does. A view is found by its id's name on the screen on top; none while a dialog is open.
+        // What the user does. A view is found by its id's name on the screen on top; none while a dialog
+        // or the camera is open.
         public static View View(string id) =>
-            Dialogs.Count > 0 ? null : Views(Top?.Content).FirstOrDefault(v => v.Id != 0 && Name("Id", v.Id) == id);
+            Dialogs.Count > 0 || Camera != null ? null : Views(Top?.Content).FirstOrDefault(v => v.Id != 0 && Name("Id", v.Id) == id);
 
         public static void Type(View view, string text) => Act(() => ((TextView)view).Text = text);
         public static void Tap(View view) => Act(view.PerformClick);
