@@ -19,6 +19,7 @@ namespace StandIn
         static readonly Queue<Action> queue = new();
         static Type resources;
         static string folder;
+        static XDocument manifest;
 
         public static readonly List<Activity> Activities = new();
         public static readonly List<Dialog> Dialogs = new();
@@ -27,10 +28,9 @@ namespace StandIn
 
         public static Activity Top => Activities.LastOrDefault();
         public static bool Running => Activities.Count > 0;
-        internal static string Package => (string)Manifest.Root.Attribute("package");
+        internal static string Package => (string)manifest.Root.Attribute("package");
         internal static IEnumerable<string> Authorities =>
-            Manifest.Descendants("provider").SelectMany(p => ((string)p.Attribute(A + "authorities")).Split(';'));
-        static XDocument Manifest => XDocument.Load(Path.Combine(folder, "AndroidManifest.xml"));
+            manifest.Descendants("provider").SelectMany(p => ((string)p.Attribute(A + "authorities")).Split(';'));
 
         public static Type MainLauncher(Assembly app) =>
             app.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
@@ -42,6 +42,7 @@ namespace StandIn
                 CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("pt-BR");
             resources = activity.Assembly.GetType("_Microsoft.Android.Resource.Designer.ResourceConstant");
             folder = Path.GetDirectoryName(activity.Assembly.Location);
+            manifest = XDocument.Load(Path.Combine(folder, "AndroidManifest.xml"));
             // The app's own data folder, which Android makes when the app is installed.
             Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create);
             queue.Clear();
