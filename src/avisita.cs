@@ -663,7 +663,7 @@ namespace QuavoNia
                 bdados.ExecutarCMD(comando);
                 comando = "DELETE FROM visita_tratamento_produtos WHERE Visita = " + pub.visitasel.ToString() + ";";
                 bdados.ExecutarCMD(comando);
-                comando = "DELETE FROM visitas_condicoes_gerais WHERE Visita = " + pub.visitasel.ToString() + ";";
+                comando = "DELETE FROM visitas_condicoes_gerais WHERE Id = " + pub.visitasel.ToString() + ";";
                 bdados.ExecutarCMD(comando);
                 return true;
             }

@@ -117,6 +117,7 @@ public class ServidorTests
         Assert.Equal("1", NoServidor("SELECT EPI FROM visita_tratamento" + v)[0]["EPI"]);
         Assert.Equal("1003", NoServidor("SELECT Produto FROM visita_tratamento_produtos" + v)[0]["Produto"]);
         Assert.Equal($"foto_{novo:000000}_01.png", NoServidor($"SELECT Foto1 FROM visitas_condicoes_gerais WHERE Id = {novo};")[0]["Foto1"]);
+        Assert.Null(bdados.LerCondicoesGerais(novo));
     }
 
     [Fact]
