@@ -123,8 +123,17 @@ namespace StandIn
         public static void Type(View view, string text) => Act(() => ((TextView)view).Text = text);
         public static void Tap(View view) => Act(view.PerformClick);
         public static void Hold(View view) => Act(view.PerformLongClick);
-        public static void Item(ListView list, int position) => Act(() => list.PerformItemClick(position));
-        public static void HoldItem(ListView list, int position) => Act(() => list.PerformItemLongClick(position));
+        public static bool Item(ListView list, int position) => Row(list, position, list.PerformItemClick);
+        public static bool HoldItem(ListView list, int position) => Row(list, position, list.PerformItemLongClick);
+
+        // A row can be tapped only where the list shows one.
+        static bool Row(ListView list, int position, Action<int> perform)
+        {
+            if (position < 0 || position >= list.Rows.Count)
+                return false;
+            Act(() => perform(position));
+            return true;
+        }
 
         public static bool Menu(string id)
         {
