@@ -53,6 +53,15 @@ public class VisitaTests
     }
 
     [Fact]
+    public void SairClosesTheApp()
+    {
+        Configurado();
+        Iniciar();
+        Device.Menu("menu_sair");
+        Assert.False(Device.Running);
+    }
+
+    [Fact]
     public void VisitScreenShowsThePlotAndClosesFromItsMenu()
     {
         ComDados();
