@@ -1,5 +1,6 @@
 // Android host stand-in: the device. It runs the app's activities one callback at a time, as Android's
-// main thread does, builds views from the layout and menu XML beside the app, shows dialogs until a
+// main thread does (what an await hands back to the main thread runs there too, and only that thread
+// may touch the views and dialogs), builds views from the layout and menu XML beside the app, shows dialogs until a
 // button is pressed, answers the camera with a given file, and describes the screen.
 using System.Globalization;
 using System.Reflection;
@@ -17,6 +18,9 @@ namespace StandIn
     {
         static readonly XNamespace A = "http://schemas.android.com/apk/res/android";
         static readonly Queue<Action> queue = new();
+        static readonly Looper looper = new();
+        static Thread main;
+        static int busy;
         static Type resources;
         static string folder;
         static XDocument manifest;
@@ -32,6 +36,9 @@ namespace StandIn
         internal static IEnumerable<string> Authorities =>
             manifest.Descendants("provider").SelectMany(p => ((string)p.Attribute(A + "authorities")).Split(';'));
 
+        static bool Declares(string permission) =>
+            manifest.Root.Elements("uses-permission").Any(p => (string)p.Attribute(A + "name") == permission);
+
         public static Type MainLauncher(Assembly app) =>
             app.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
 
@@ -46,22 +53,60 @@ namespace StandIn
             // The app's own data folder, which Android makes when the app is installed.
             Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create);
             queue.Clear();
+            busy = 0;
             Activities.Clear();
             Dialogs.Clear();
             Camera = null;
-            Open(activity, null, 0);
-            Run();
+            main = Thread.CurrentThread;
+            Act(() => Open(activity, null, 0));
+        }
+
+        internal static bool OnMainThread => Thread.CurrentThread == main;
+
+        // As on Android, where a view on screen or a dialog touched from another thread throws.
+        internal static void CheckThread()
+        {
+            if (!OnMainThread)
+                throw new InvalidOperationException("Only the original thread that created a view hierarchy can touch its views.");
+        }
+
+        static void Enqueue(Action action)
+        {
+            lock (queue)
+            {
+                queue.Enqueue(action);
+                Monitor.PulseAll(queue);
+            }
+        }
+
+        // The main thread's message queue, as the app's awaits see it; it counts the async handlers still running.
+        sealed class Looper : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback callback, object state) => Enqueue(() => callback(state));
+            public override void OperationStarted() => Interlocked.Increment(ref busy);
+            public override void OperationCompleted()
+            {
+                lock (queue)
+                {
+                    busy--;
+                    Monitor.PulseAll(queue);
+                }
+            }
         }
 
         internal static void Start(Intent intent, Activity caller, int requestCode)
         {
+            // As on Android, an app that declares the camera permission reaches the camera only once it is granted.
+            if (intent.Action == MediaStore.ActionImageCapture && Declares("android.permission.CAMERA")
+                && !Xamarin.Essentials.Permissions.Granted.Contains(typeof(Xamarin.Essentials.Permissions.Camera)))
+                throw new System.Security.SecurityException("Permission Denial: starting Intent { act=" + intent.Action + " } with revoked permission android.permission.CAMERA");
             if (intent.Action == MediaStore.ActionImageCapture)
                 Camera = (caller, requestCode, ((Android.Net.Uri)intent.Extras[MediaStore.ExtraOutput]).Path);
             else
                 Open(intent.Component, caller, requestCode);
         }
 
-        static void Open(Type type, Activity caller, int requestCode) => queue.Enqueue(() =>
+        static void Open(Type type, Activity caller, int requestCode) => Enqueue(() =>
         {
             var activity = (Activity)Activator.CreateInstance(type);
             activity.Caller = caller;
@@ -76,7 +121,7 @@ namespace StandIn
             if (activity.Finishing)
                 return;
             activity.Finishing = true;
-            queue.Enqueue(() =>
+            Enqueue(() =>
             {
                 if (!Activities.Remove(activity))
                     return;
@@ -88,20 +133,25 @@ namespace StandIn
             });
         }
 
-        internal static void FinishAll() => queue.Enqueue(() =>
+        internal static void FinishAll() => Enqueue(() =>
         {
             Activities.Clear();
             Dialogs.Clear();
             Camera = null;
         });
 
-        internal static void Show(Dialog dialog) => Dialogs.Add(dialog);
+        internal static void Show(Dialog dialog)
+        {
+            CheckThread();
+            Dialogs.Add(dialog);
+        }
 
-        // Runs what the last callback queued, then lays out the screen: each list asks its adapter for its rows.
+        // Runs what the last callback queued, and what the app's async handlers hand back until they end,
+        // then lays out the screen: each list asks its adapter for its rows.
         static void Run()
         {
-            while (queue.Count > 0)
-                queue.Dequeue()();
+            while (Next() is { } action)
+                action();
             foreach (var list in Views(Top?.Content).OfType<ListView>())
                 list.Rows = Enumerable.Range(0, list.Adapter?.Count ?? 0)
                     .Select(i => list.Adapter.GetView(i, null, list)
@@ -109,10 +159,29 @@ namespace StandIn
                     .ToList();
         }
 
+        static Action Next()
+        {
+            lock (queue)
+            {
+                while (queue.Count == 0 && busy > 0)
+                    Monitor.Wait(queue);
+                return queue.Count > 0 ? queue.Dequeue() : null;
+            }
+        }
+
         static void Act(Action action)
         {
-            action();
-            Run();
+            var before = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(looper);
+            try
+            {
+                action();
+                Run();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(before);
+            }
         }
 
         // What the user does. A view is found by its id's name on the screen on top; none while a dialog

@@ -61,8 +61,18 @@ namespace Android.Widget
 {
     public class TextView : View
     {
-        public string Text { get; set; } = "";
+        string text = "";
         internal string Hint;
+
+        public string Text
+        {
+            get => text;
+            set
+            {
+                Device.CheckThread();
+                text = value;
+            }
+        }
     }
 
     public class EditText : TextView { }
@@ -83,7 +93,11 @@ namespace Android.Widget
     public class ImageView : View
     {
         internal Bitmap Image;
-        public void SetImageBitmap(Bitmap bm) => Image = bm;
+        public void SetImageBitmap(Bitmap bm)
+        {
+            Device.CheckThread();
+            Image = bm;
+        }
     }
 
     public class AdapterView : ViewGroup
@@ -205,7 +219,7 @@ namespace Xamarin.Essentials
     // The device grants what is requested.
     public static class Permissions
     {
-        static readonly HashSet<Type> granted = new();
+        internal static readonly HashSet<Type> Granted = new();
 
         public abstract class BasePermission { }
         public class Camera : BasePermission { }
@@ -214,11 +228,14 @@ namespace Xamarin.Essentials
         public class StorageWrite : BasePermission { }
 
         public static Task<PermissionStatus> CheckStatusAsync<T>() where T : BasePermission =>
-            Task.FromResult(granted.Contains(typeof(T)) ? PermissionStatus.Granted : PermissionStatus.Denied);
+            Task.FromResult(Granted.Contains(typeof(T)) ? PermissionStatus.Granted : PermissionStatus.Denied);
 
         public static Task<PermissionStatus> RequestAsync<T>() where T : BasePermission
         {
-            granted.Add(typeof(T));
+            // As in Xamarin.Essentials, a request is made from the main thread only.
+            if (!Device.OnMainThread)
+                throw new UnauthorizedAccessException("Permission request must be invoked on main thread.");
+            Granted.Add(typeof(T));
             return Task.FromResult(PermissionStatus.Granted);
         }
     }
