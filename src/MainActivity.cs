@@ -25,7 +25,7 @@ namespace QuavoNia
         private Intent atividade;
         private string msg="";
 
-        protected override void OnCreate(Bundle savedInstanceState)
+        protected override async void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
 
@@ -35,10 +35,10 @@ namespace QuavoNia
             {
                 Xamarin.Essentials.Platform.Init(this,savedInstanceState);
 
-                sta=LiberarCamera();
-                sta=LiberarAcessoMedia();
-                sta=LiberarAcessoGravar();
-                sta=LiberarAcessoLer();
+                sta=await LiberarCamera();
+                sta=await LiberarAcessoMedia();
+                sta=await LiberarAcessoGravar();
+                sta=await LiberarAcessoLer();
 
                 tservidor=FindViewById<TextView>(Resource.Id.prof_tcodigo);
                 tprof=FindViewById<TextView>(Resource.Id.prof_tnome);
@@ -196,13 +196,9 @@ namespace QuavoNia
                     return;
                 });
 
-                alerta.SetPositiveButton("Importar",delegate (object senderAlert,DialogClickEventArgs args)
+                alerta.SetPositiveButton("Importar",async delegate (object senderAlert,DialogClickEventArgs args)
                 {//start na task de receber
-                    bool retorno=false;
-                    Task.Run(async () =>
-                    {
-                        retorno=await ImportarDados();
-                    }).Wait();
+                    bool retorno=await ImportarDados();
 
                     if( retorno == false )
                     {
@@ -236,13 +232,9 @@ namespace QuavoNia
                     return;
                 });
 
-                alerta.SetPositiveButton("Importar",delegate (object senderAlert,DialogClickEventArgs args)
+                alerta.SetPositiveButton("Importar",async delegate (object senderAlert,DialogClickEventArgs args)
                 {//start na task de receber
-                    bool retorno=false;
-                    Task.Run(async () =>
-                    {
-                        retorno=await ImportarAuxiliares();
-                    }).Wait();
+                    bool retorno=await ImportarAuxiliares();
 
                     if( retorno == false )
                     {
@@ -268,7 +260,7 @@ namespace QuavoNia
                 //clientes
                 do
                 {
-                    if( !pub.APILer("SELECT cliente as id, Nome as nome, Fantasia as fantasia, CPFCNPJ as cpfcnpj, Telefone1 as telefone1, Telefone2 as telefone2, EMail as email, CEP as cep, Endereco as endereco, Numero as numero, Complemento as complemento, Bairro as bairro, Cidade as cidade, UF as UF FROM "+pub.configura.administrativo+".clientes ORDER BY Nome LIMIT "+ci.ToString()+",100;") )
+                    if( !await Task.Run(() => pub.APILer("SELECT cliente as id, Nome as nome, Fantasia as fantasia, CPFCNPJ as cpfcnpj, Telefone1 as telefone1, Telefone2 as telefone2, EMail as email, CEP as cep, Endereco as endereco, Numero as numero, Complemento as complemento, Bairro as bairro, Cidade as cidade, UF as UF FROM "+pub.configura.administrativo+".clientes ORDER BY Nome LIMIT "+ci.ToString()+",100;")) )
                     {
                         terro.Text=pub.erro;
                         return false;
@@ -305,7 +297,7 @@ namespace QuavoNia
                 ci=0;
                 do
                 {
-                    if( !pub.APILer("SELECT Id as id, Propriedade as propriedade, AreaPlantada as areaplantada, CodCultura as cultura, 0 as variante, CurDate() as datasemeia, CurDate() as datacolheita, 0 as prodesperada, 0 as prodcolhida, 0 as longitude, 0 AS latitude FROM "+pub.configura.administrativo+".cli_culturas ORDER BY Id LIMIT "+ci.ToString()+",100;") )
+                    if( !await Task.Run(() => pub.APILer("SELECT Id as id, Propriedade as propriedade, AreaPlantada as areaplantada, CodCultura as cultura, 0 as variante, CurDate() as datasemeia, CurDate() as datacolheita, 0 as prodesperada, 0 as prodcolhida, 0 as longitude, 0 AS latitude FROM "+pub.configura.administrativo+".cli_culturas ORDER BY Id LIMIT "+ci.ToString()+",100;")) )
                     {
                         terro.Text=pub.erro;
                         return false;
@@ -342,7 +334,7 @@ namespace QuavoNia
                 ci=0;
                 do
                 {
-                    if( !pub.APILer("SELECT Id as id, Codigo as cliente, IE as cadpro, '' as cnpjcpf, CEP as cep, Logradouro as endereco, Numero as numero, Complemento as complemento, Bairro as bairro, UF as uf, '' as telefone, 0 as areatotal, '' as contato, Fantasia as nome FROM "+pub.configura.administrativo+".enderecos WHERE (Tipo = 'C') ORDER BY id LIMIT "+ci.ToString()+",100;") )
+                    if( !await Task.Run(() => pub.APILer("SELECT Id as id, Codigo as cliente, IE as cadpro, '' as cnpjcpf, CEP as cep, Logradouro as endereco, Numero as numero, Complemento as complemento, Bairro as bairro, UF as uf, '' as telefone, 0 as areatotal, '' as contato, Fantasia as nome FROM "+pub.configura.administrativo+".enderecos WHERE (Tipo = 'C') ORDER BY id LIMIT "+ci.ToString()+",100;")) )
                     {
                         terro.Text=pub.erro;
                         return false;
@@ -395,7 +387,7 @@ namespace QuavoNia
                 ci=0;
                 do
                 {
-                    if( !pub.APILer("SELECT c.* FROM "+pub.configura.operacional+".culturas c INNER JOIN "+pub.configura.administrativo+".cli_culturas l ON c.Id = l.CodCultura ORDER BY c.nomecomum LIMIT "+ci.ToString()+",100;") )
+                    if( !await Task.Run(() => pub.APILer("SELECT c.* FROM "+pub.configura.operacional+".culturas c INNER JOIN "+pub.configura.administrativo+".cli_culturas l ON c.Id = l.CodCultura ORDER BY c.nomecomum LIMIT "+ci.ToString()+",100;")) )
                     {
                         terro.Text=pub.erro;
                         return false;
@@ -432,7 +424,7 @@ namespace QuavoNia
                 ci=0;
                 do
                 {
-                    if( !pub.APILer("SELECT * FROM "+pub.configura.operacional+".defensivos ORDER BY marca LIMIT "+ci.ToString()+",100;") )
+                    if( !await Task.Run(() => pub.APILer("SELECT * FROM "+pub.configura.operacional+".defensivos ORDER BY marca LIMIT "+ci.ToString()+",100;")) )
                     {
                         terro.Text=pub.erro;
                         return false;
@@ -469,7 +461,7 @@ namespace QuavoNia
                 ci=0;
                 do
                 {
-                    if( !pub.APILer("SELECT * FROM "+pub.configura.operacional+".pragas_insetos ORDER BY id LIMIT "+ci.ToString()+",100;") )
+                    if( !await Task.Run(() => pub.APILer("SELECT * FROM "+pub.configura.operacional+".pragas_insetos ORDER BY id LIMIT "+ci.ToString()+",100;")) )
                     {
                         terro.Text=pub.erro;
                         return false;
@@ -506,7 +498,7 @@ namespace QuavoNia
                 ci=0;
                 do
                 {
-                    if( !pub.APILer("SELECT * FROM "+pub.configura.operacional+".pragas_plantas ORDER BY id LIMIT "+ci.ToString()+",100;") )
+                    if( !await Task.Run(() => pub.APILer("SELECT * FROM "+pub.configura.operacional+".pragas_plantas ORDER BY id LIMIT "+ci.ToString()+",100;")) )
                     {
                         terro.Text=pub.erro;
                         return false;
@@ -542,7 +534,7 @@ namespace QuavoNia
                 ci=0;
                 do
                 {
-                    if( !pub.APILer("SELECT v.* FROM "+pub.configura.operacional+".variantes v INNER JOIN "+pub.configura.administrativo+".cli_culturas l ON v.Cultura = l.CodCultura ORDER BY v.id LIMIT "+ci.ToString()+",100;") )
+                    if( !await Task.Run(() => pub.APILer("SELECT v.* FROM "+pub.configura.operacional+".variantes v INNER JOIN "+pub.configura.administrativo+".cli_culturas l ON v.Cultura = l.CodCultura ORDER BY v.id LIMIT "+ci.ToString()+",100;")) )
                     {
                         terro.Text=pub.erro;
                         return false;
@@ -598,7 +590,7 @@ namespace QuavoNia
         }
 
         //solicitar o acesso a câmera
-        private PermissionStatus LiberarCamera()
+        private async Task<PermissionStatus> LiberarCamera()
         {
             try
             {
@@ -615,10 +607,8 @@ namespace QuavoNia
                     return status;
                 }
 
-                Task.Run(async () =>
-                {//solicita a liberação não localizada anteriormente
-                    status=await Xamarin.Essentials.Permissions.RequestAsync<Xamarin.Essentials.Permissions.Camera>();
-                }).Wait();
+                //solicita a liberação não localizada anteriormente
+                status=await Xamarin.Essentials.Permissions.RequestAsync<Xamarin.Essentials.Permissions.Camera>();
                 return status;
             }catch(Exception err)
             {
@@ -628,7 +618,7 @@ namespace QuavoNia
         }
 
         //solicitar o acesso aos arquivos de mídia
-        private PermissionStatus LiberarAcessoMedia()
+        private async Task<PermissionStatus> LiberarAcessoMedia()
         {
             try
             {
@@ -645,10 +635,8 @@ namespace QuavoNia
                     return status;
                 }
 
-                Task.Run(async () =>
-                {//solicita a liberação não localizada anteriormente
-                    status=await Xamarin.Essentials.Permissions.RequestAsync<Xamarin.Essentials.Permissions.Media>();
-                }).Wait();
+                //solicita a liberação não localizada anteriormente
+                status=await Xamarin.Essentials.Permissions.RequestAsync<Xamarin.Essentials.Permissions.Media>();
                 return status;
             }catch(Exception err)
             {
@@ -657,7 +645,7 @@ namespace QuavoNia
             }
         }
 
-        private PermissionStatus LiberarAcessoGravar()
+        private async Task<PermissionStatus> LiberarAcessoGravar()
         {
             try
             {
@@ -674,10 +662,8 @@ namespace QuavoNia
                     return status;
                 }
 
-                Task.Run(async () =>
-                {//solicita a liberação não localizada anteriormente
-                    status=await Xamarin.Essentials.Permissions.RequestAsync<Xamarin.Essentials.Permissions.StorageWrite>();
-                }).Wait();
+                //solicita a liberação não localizada anteriormente
+                status=await Xamarin.Essentials.Permissions.RequestAsync<Xamarin.Essentials.Permissions.StorageWrite>();
                 return status;
             }catch(Exception err)
             {
@@ -686,7 +672,7 @@ namespace QuavoNia
             }
         }
 
-        private PermissionStatus LiberarAcessoLer()
+        private async Task<PermissionStatus> LiberarAcessoLer()
         {
             try
             {
@@ -703,10 +689,8 @@ namespace QuavoNia
                     return status;
                 }
 
-                Task.Run(async () =>
-                {//solicita a liberação não localizada anteriormente
-                    status=await Xamarin.Essentials.Permissions.RequestAsync<Xamarin.Essentials.Permissions.StorageRead>();
-                }).Wait();
+                //solicita a liberação não localizada anteriormente
+                status=await Xamarin.Essentials.Permissions.RequestAsync<Xamarin.Essentials.Permissions.StorageRead>();
                 return status;
             }catch(Exception err)
             {

@@ -204,7 +204,7 @@ namespace QuavoNia
             {
                 for (int i = 0; i < ifotos.Count; i++)
                 {
-                    Task.Run(() => MostrarFotos(ifotos[i].seq, ifotos[i].foto)).Wait();
+                    MostrarFotos(ifotos[i].seq, ifotos[i].foto).Wait();
                 }
             }
             //mostrar resultados
@@ -256,19 +256,19 @@ namespace QuavoNia
                                     ifoto1.SetImageBitmap(bmr);
                                     nfoto = System.IO.Path.Combine(nfoto, "v" + pub.visitasel.ToString("00000000") + "_cg01.jpg");
                                     nfoto1 = nfoto;
-                                    Task.Run(() => GravarFoto(bm, 1)).Wait();
+                                    GravarFoto(bm, 1).Wait();
                                     break;
                                 case 2:
                                     ifoto2.SetImageBitmap(bmr);
                                     nfoto = System.IO.Path.Combine(nfoto, "v" + pub.visitasel.ToString("00000000") + "_cg02.jpg");
                                     nfoto2 = nfoto;
-                                    Task.Run(() => GravarFoto(bm, 2)).Wait();
+                                    GravarFoto(bm, 2).Wait();
                                     break;
                                 case 3:
                                     ifoto3.SetImageBitmap(bmr);
                                     nfoto = System.IO.Path.Combine(nfoto, "v" + pub.visitasel.ToString("00000000") + "_cg03.jpg");
                                     nfoto3 = nfoto;
-                                    Task.Run(() => GravarFoto(bm, 3)).Wait();
+                                    GravarFoto(bm, 3).Wait();
                                     break;
                             }
                             pub.GravarFoto(bm, nfoto);
@@ -319,7 +319,7 @@ namespace QuavoNia
                 {
                     //verificar comando
                     bool retorno = false;
-                    Task.Run(() => retorno = ExportarDados().Result).Wait();
+                    retorno = ExportarDados().Result;
                     if(retorno == false)
                     {
                         return;
