@@ -641,6 +641,12 @@ namespace QuavoNia
                 {
                     erros = erros + Environment.NewLine + pub.erro;
                 }
+                //o que falhou fica no aparelho para exportar de novo
+                if (erros != "")
+                {
+                    pub.Alerta(this, erros);
+                    return false;
+                }
                 comando = "UPDATE visita SET Feita = 'S', realizada = '" + System.DateTime.Now.ToString("yyyy-MM-dd") + "' WHERE Id = " + pub.visitasel.ToString() + ";";
                 if (!bdados.ExecutarCMD(comando))
                 {
@@ -682,6 +688,7 @@ namespace QuavoNia
                 if(pub.APILer(comando) == false)
                 {
                     pub.Alerta(this, pub.erro);
+                    erros = erros + Environment.NewLine + pub.erro;
                     return -1;
                 }
                 max = 1;
@@ -705,6 +712,7 @@ namespace QuavoNia
             catch(Exception ex)
             {
                 pub.Alerta(this, ex.Message);
+                erros = erros + Environment.NewLine + ex.Message;
                 return -1;
             }
         }
@@ -819,6 +827,7 @@ namespace QuavoNia
                 if (pub.APIExecutar("DELETE FROM " + pub.configura.operacional + ".visita_fotos WHERE Visita = " + pub.visitasel.ToString() + " AND Seq = " + qual.ToString() + ";") == false)
                 {
                     pub.Alerta(this, pub.erro);
+                    erros = erros + Environment.NewLine + pub.erro;
                     return;
                 }
                 //mandar foto
@@ -828,6 +837,7 @@ namespace QuavoNia
                     + qual.ToString() + ");") == false)
                 {
                     pub.Alerta(this, pub.erro);
+                    erros = erros + Environment.NewLine + pub.erro;
                     return;
                 }
                 System.GC.Collect();
@@ -835,6 +845,7 @@ namespace QuavoNia
             catch (Exception ex)
             {
                 pub.Alerta(this, ex.Message);
+                erros = erros + Environment.NewLine + ex.Message;
             }
         }
         //gravar foto

@@ -30,9 +30,9 @@ static class Aparelho
     }
 
     // A configured device with the rows an import leaves, and visit 1 scheduled on plot 101.
-    public static void ComDados()
+    public static void ComDados(string servidor = Servidor)
     {
-        Configurado();
+        Configurado(servidor);
         bdados.GravarCliente(new cliente { id = 1, nome = "João Pereira", fantasia = "Fazenda Boa Vista" });
         bdados.GravarPropriedade(new propriedades { id = 10, cliente = 1, nome = "Fazenda Boa Vista", endereco = "BR-050", bairro = "Zona Rural" });
         bdados.GravarPropriedade(new propriedades { id = 11, cliente = 1, nome = "Retiro do Córrego", endereco = "", bairro = "" });

@@ -121,6 +121,20 @@ public class ServidorTests
     }
 
     [Fact]
+    public void AnExportThatFailsKeepsTheVisitOnTheDevice()
+    {
+        ComDados("127.0.0.1:9");
+        bdados.GravarVisita(new visita { id = 1, lote = 101, data = new DateTime(2026, 12, 20), profissional = 7, feita = "N", realizada = "", obs = "" });
+        bdados.GravarChuva(new visita_pluviometria { id = 1, visita = 1, data = DateTime.Today, mmincidencia = 12.5 });
+        AbrirVisita();
+        Device.Menu("MenuEditaExportar");
+        Device.Press("Exportar");
+        Assert.Equal("avisita", Titulo);
+        Assert.Equal("N", bdados.LerVisita(1).feita);
+        Assert.Equal(12.5, bdados.ListarChuvas(1)[0].mmincidencia);
+    }
+
+    [Fact]
     public void PhotosShowWhenTheVisitOpensAgain()
     {
         ComDados();
