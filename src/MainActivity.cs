@@ -260,7 +260,7 @@ namespace QuavoNia
                 //clientes
                 do
                 {
-                    if( !await Task.Run(() => pub.APILer("SELECT cliente as id, Nome as nome, Fantasia as fantasia, CPFCNPJ as cpfcnpj, Telefone1 as telefone1, Telefone2 as telefone2, EMail as email, CEP as cep, Endereco as endereco, Numero as numero, Complemento as complemento, Bairro as bairro, Cidade as cidade, UF as UF FROM "+pub.configura.administrativo+".clientes ORDER BY Nome LIMIT "+ci.ToString()+",100;")) )
+                    if( !await Task.Run(() => pub.APILer("SELECT cliente as id, Nome as nome, Fantasia as fantasia, CPFCNPJ as cpfcnpj, Telefone1 as telefone1, Telefone2 as telefone2, EMail as email, CEP as cep, Endereco as endereco, Numero as numero, Complemento as complemento, Bairro as bairro, Cidade as cidade, UF as UF FROM "+pub.Banco(pub.configura.administrativo)+".clientes ORDER BY Nome LIMIT "+ci.ToString()+",100;")) )
                     {
                         terro.Text=pub.erro;
                         return false;
@@ -297,7 +297,7 @@ namespace QuavoNia
                 ci=0;
                 do
                 {
-                    if( !await Task.Run(() => pub.APILer("SELECT Id as id, Propriedade as propriedade, AreaPlantada as areaplantada, CodCultura as cultura, 0 as variante, CurDate() as datasemeia, CurDate() as datacolheita, 0 as prodesperada, 0 as prodcolhida, 0 as longitude, 0 AS latitude FROM "+pub.configura.administrativo+".cli_culturas ORDER BY Id LIMIT "+ci.ToString()+",100;")) )
+                    if( !await Task.Run(() => pub.APILer("SELECT Id as id, Propriedade as propriedade, AreaPlantada as areaplantada, CodCultura as cultura, 0 as variante, CurDate() as datasemeia, CurDate() as datacolheita, 0 as prodesperada, 0 as prodcolhida, 0 as longitude, 0 AS latitude FROM "+pub.Banco(pub.configura.administrativo)+".cli_culturas ORDER BY Id LIMIT "+ci.ToString()+",100;")) )
                     {
                         terro.Text=pub.erro;
                         return false;
@@ -334,7 +334,7 @@ namespace QuavoNia
                 ci=0;
                 do
                 {
-                    if( !await Task.Run(() => pub.APILer("SELECT Id as id, Codigo as cliente, IE as cadpro, '' as cnpjcpf, CEP as cep, Logradouro as endereco, Numero as numero, Complemento as complemento, Bairro as bairro, UF as uf, '' as telefone, 0 as areatotal, '' as contato, Fantasia as nome FROM "+pub.configura.administrativo+".enderecos WHERE (Tipo = 'C') ORDER BY id LIMIT "+ci.ToString()+",100;")) )
+                    if( !await Task.Run(() => pub.APILer("SELECT Id as id, Codigo as cliente, IE as cadpro, '' as cnpjcpf, CEP as cep, Logradouro as endereco, Numero as numero, Complemento as complemento, Bairro as bairro, UF as uf, '' as telefone, 0 as areatotal, '' as contato, Fantasia as nome FROM "+pub.Banco(pub.configura.administrativo)+".enderecos WHERE (Tipo = 'C') ORDER BY id LIMIT "+ci.ToString()+",100;")) )
                     {
                         terro.Text=pub.erro;
                         return false;
@@ -387,7 +387,7 @@ namespace QuavoNia
                 ci=0;
                 do
                 {
-                    if( !await Task.Run(() => pub.APILer("SELECT c.* FROM "+pub.configura.operacional+".culturas c INNER JOIN "+pub.configura.administrativo+".cli_culturas l ON c.Id = l.CodCultura ORDER BY c.nomecomum LIMIT "+ci.ToString()+",100;")) )
+                    if( !await Task.Run(() => pub.APILer("SELECT c.* FROM "+pub.Banco(pub.configura.operacional)+".culturas c INNER JOIN "+pub.Banco(pub.configura.administrativo)+".cli_culturas l ON c.Id = l.CodCultura ORDER BY c.nomecomum LIMIT "+ci.ToString()+",100;")) )
                     {
                         terro.Text=pub.erro;
                         return false;
@@ -424,7 +424,7 @@ namespace QuavoNia
                 ci=0;
                 do
                 {
-                    if( !await Task.Run(() => pub.APILer("SELECT * FROM "+pub.configura.operacional+".defensivos ORDER BY marca LIMIT "+ci.ToString()+",100;")) )
+                    if( !await Task.Run(() => pub.APILer("SELECT * FROM "+pub.Banco(pub.configura.operacional)+".defensivos ORDER BY marca LIMIT "+ci.ToString()+",100;")) )
                     {
                         terro.Text=pub.erro;
                         return false;
@@ -461,7 +461,7 @@ namespace QuavoNia
                 ci=0;
                 do
                 {
-                    if( !await Task.Run(() => pub.APILer("SELECT * FROM "+pub.configura.operacional+".pragas_insetos ORDER BY id LIMIT "+ci.ToString()+",100;")) )
+                    if( !await Task.Run(() => pub.APILer("SELECT * FROM "+pub.Banco(pub.configura.operacional)+".pragas_insetos ORDER BY id LIMIT "+ci.ToString()+",100;")) )
                     {
                         terro.Text=pub.erro;
                         return false;
@@ -498,7 +498,7 @@ namespace QuavoNia
                 ci=0;
                 do
                 {
-                    if( !await Task.Run(() => pub.APILer("SELECT * FROM "+pub.configura.operacional+".pragas_plantas ORDER BY id LIMIT "+ci.ToString()+",100;")) )
+                    if( !await Task.Run(() => pub.APILer("SELECT * FROM "+pub.Banco(pub.configura.operacional)+".pragas_plantas ORDER BY id LIMIT "+ci.ToString()+",100;")) )
                     {
                         terro.Text=pub.erro;
                         return false;
@@ -534,7 +534,7 @@ namespace QuavoNia
                 ci=0;
                 do
                 {
-                    if( !await Task.Run(() => pub.APILer("SELECT v.* FROM "+pub.configura.operacional+".variantes v INNER JOIN "+pub.configura.administrativo+".cli_culturas l ON v.Cultura = l.CodCultura ORDER BY v.id LIMIT "+ci.ToString()+",100;")) )
+                    if( !await Task.Run(() => pub.APILer("SELECT v.* FROM "+pub.Banco(pub.configura.operacional)+".variantes v INNER JOIN "+pub.Banco(pub.configura.administrativo)+".cli_culturas l ON v.Cultura = l.CodCultura ORDER BY v.id LIMIT "+ci.ToString()+",100;")) )
                     {
                         terro.Text=pub.erro;
                         return false;

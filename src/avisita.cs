@@ -360,7 +360,7 @@ namespace QuavoNia
                 if(modo == "X")
                 {
                     //pegar ultima
-                    novovisita = proximaId("SELECT Id FROM " + pub.configura.operacional + ".visita ORDER BY Id DESC Limit 0,1;");
+                    novovisita = proximaId("SELECT Id FROM " + pub.Banco(pub.configura.operacional) + ".visita ORDER BY Id DESC Limit 0,1;");
                     if(novovisita < 1)
                     {
                         pub.Alerta(this, "Não pode pegar proximo codigo de visita...");
@@ -424,7 +424,7 @@ namespace QuavoNia
                     pub.visitasel = novovisita;
                     estavisita.id = novovisita;
                     //gravar na central
-                    comando = "INSERT INTO " + pub.configura.operacional + ".visita (Id, Lote, Data, Profissional, Feita, Realizada, Obs, ProximaVisita) VALUES ("
+                    comando = "INSERT INTO " + pub.Banco(pub.configura.operacional) + ".visita (Id, Lote, Data, Profissional, Feita, Realizada, Obs, ProximaVisita) VALUES ("
                         + pub.visitasel.ToString() + ", "
                         + estavisita.lote.ToString() + ", '"
                         + estavisita.data.ToString("yyyy-MM-dd HH:mm:ss") + "', "
@@ -451,10 +451,10 @@ namespace QuavoNia
                 visita_analise_solo asolo = bdados.LerAnaliseVisita(pub.visitasel);
                 if(asolo != null)
                 {
-                    ultima = proximaId("SELECT Id FROM " + pub.configura.operacional + ".visita_analise_solo ORDER BY Id DESC LIMIT 0,1;");
+                    ultima = proximaId("SELECT Id FROM " + pub.Banco(pub.configura.operacional) + ".visita_analise_solo ORDER BY Id DESC LIMIT 0,1;");
                     if (ultima != -1)
                     {
-                        comando = "INSERT INTO " + pub.configura.operacional + ".visita_analise_solo (Id, Visita, Amostra, LocalAmostra, DataColeta, DataAnalise, Analise) VALUES (" + ultima.ToString() + ", "
+                        comando = "INSERT INTO " + pub.Banco(pub.configura.operacional) + ".visita_analise_solo (Id, Visita, Amostra, LocalAmostra, DataColeta, DataAnalise, Analise) VALUES (" + ultima.ToString() + ", "
                             + pub.visitasel.ToString() + ", '"
                             + Aspas(asolo.amostra.Trim()) + "', '"
                             + Aspas(asolo.localamostra.Trim()) + "', '"
@@ -469,12 +469,12 @@ namespace QuavoNia
                 List<visita_ervas_daninhas> ervas = bdados.ListarErvasDaninhas(pub.visitasel);
                 if(ervas != null)
                 {
-                    ultima = proximaId("SELECT Id FROM " + pub.configura.operacional + ".visita_ervas_daninhas ORDER BY Id DESC LIMIT 0,1;");
+                    ultima = proximaId("SELECT Id FROM " + pub.Banco(pub.configura.operacional) + ".visita_ervas_daninhas ORDER BY Id DESC LIMIT 0,1;");
                     if(ultima != -1)
                     {
                         for(i = 0; i < ervas.Count; i++)
                         {
-                            comando = "INSERT INTO " + pub.configura.operacional + ".visita_ervas_daninhas (Id, Visita, Praga, Gravidade, IncluiTratamento) VALUES ("
+                            comando = "INSERT INTO " + pub.Banco(pub.configura.operacional) + ".visita_ervas_daninhas (Id, Visita, Praga, Gravidade, IncluiTratamento) VALUES ("
                                 + ultima.ToString() + ", "
                                 + pub.visitasel.ToString() + ", "
                                 + ervas[i].praga.ToString() + ", "
@@ -499,12 +499,12 @@ namespace QuavoNia
                 List<visita_insetos_pragas> insetos = bdados.ListarInsetosVisita(pub.visitasel);
                 if (insetos != null)
                 {
-                    ultima = proximaId("SELECT Id FROM " + pub.configura.operacional + ".visita_insetos_pragas ORDER BY Id DESC LIMIT 0,1;");
+                    ultima = proximaId("SELECT Id FROM " + pub.Banco(pub.configura.operacional) + ".visita_insetos_pragas ORDER BY Id DESC LIMIT 0,1;");
                     if (ultima != -1)
                     {
                         for (i = 0; i < insetos.Count; i++)
                         {
-                            comando = "INSERT INTO " + pub.configura.operacional + ".visita_insetos_pragas (Id, Visita, Praga, Gravidade, IncluiTratamento) VALUES ("
+                            comando = "INSERT INTO " + pub.Banco(pub.configura.operacional) + ".visita_insetos_pragas (Id, Visita, Praga, Gravidade, IncluiTratamento) VALUES ("
                                 + ultima.ToString() + ", "
                                 + pub.visitasel.ToString() + ", "
                                 + insetos[i].praga.ToString() + ", "
@@ -530,12 +530,12 @@ namespace QuavoNia
                 List<visita_pluviometria> pluvio = bdados.ListarChuvas(pub.visitasel);
                 if(pluvio != null)
                 {
-                    ultima = proximaId("SELECT Id FROM " + pub.configura.operacional + ".visita_pluviometria ORDER BY Id DESC LIMIT 0,1;");
+                    ultima = proximaId("SELECT Id FROM " + pub.Banco(pub.configura.operacional) + ".visita_pluviometria ORDER BY Id DESC LIMIT 0,1;");
                     if(ultima != -1)
                     {
                         for(i = 0; i < pluvio.Count; i++)
                         {
-                            comando = "INSERT INTO " + pub.configura.operacional + ".visita_pluviometria (Id, Visita, Data, MMIncidencia) VALUE ("
+                            comando = "INSERT INTO " + pub.Banco(pub.configura.operacional) + ".visita_pluviometria (Id, Visita, Data, MMIncidencia) VALUE ("
                                 + ultima.ToString() + ", "
                                 + pub.visitasel.ToString() + ", '"
                                 + pluvio[i].data.ToString("yyyy-MM-dd") + "', "
@@ -552,11 +552,11 @@ namespace QuavoNia
                 visita_tratamento trat = bdados.LerTratamento(pub.visitasel);
                 if(trat != null)
                 {
-                    ultima = proximaId("SELECT Id FROM " + pub.configura.operacional + ".visita_tratamento ORDER BY Id DESC LIMIT 0,1;");
+                    ultima = proximaId("SELECT Id FROM " + pub.Banco(pub.configura.operacional) + ".visita_tratamento ORDER BY Id DESC LIMIT 0,1;");
                     if(ultima != -1)
                     {
                         tratamento = ultima;
-                        comando = "INSERT INTO " + pub.configura.operacional + ".visita_tratamento (Id, Visita, Agua, Aplicacao, OrdemAgua, Vazao, UnidadeVazao, EPI, Repeticoes, Intervalo, Tipo) VALUES ("
+                        comando = "INSERT INTO " + pub.Banco(pub.configura.operacional) + ".visita_tratamento (Id, Visita, Agua, Aplicacao, OrdemAgua, Vazao, UnidadeVazao, EPI, Repeticoes, Intervalo, Tipo) VALUES ("
                             + ultima.ToString() + ", "
                             + pub.visitasel.ToString() + ", "
                             + trat.agua.ToString("0.0").Replace(",",".") + ", '"
@@ -584,12 +584,12 @@ namespace QuavoNia
                 List<visita_tratamento_produtos> tprod = bdados.ListarProdutos(pub.visitasel);
                 if(tprod != null)
                 {
-                    ultima = proximaId("SELECT Id FROM " + pub.configura.operacional + ".visita_tratamento_produtos ORDER BY Id DESC LIMIT 0,1;");
+                    ultima = proximaId("SELECT Id FROM " + pub.Banco(pub.configura.operacional) + ".visita_tratamento_produtos ORDER BY Id DESC LIMIT 0,1;");
                     if(ultima != -1)
                     {
                         for(i = 0; i < tprod.Count; i++)
                         {
-                            comando = "INSERT INTO " + pub.configura.operacional + ".visita_tratamento_produtos (Id, Visita, Tratamento, Produto, Qtde, Ordem) VALUES ("
+                            comando = "INSERT INTO " + pub.Banco(pub.configura.operacional) + ".visita_tratamento_produtos (Id, Visita, Tratamento, Produto, Qtde, Ordem) VALUES ("
                                 + ultima.ToString() + ", "
                                 + pub.visitasel.ToString() + ", "
                                 + tratamento.ToString() + ", "
@@ -608,7 +608,7 @@ namespace QuavoNia
                 visitas_condicoes_gerais cgeral = bdados.LerCondicoesGerais(pub.visitasel);
                 if(cgeral != null)
                 {
-                    comando = "INSERT INTO " + pub.configura.operacional + ".visitas_condicoes_gerais (Id, DataColeta, Condicoes, Foto1, Foto2, Foto3) VALUES ("
+                    comando = "INSERT INTO " + pub.Banco(pub.configura.operacional) + ".visitas_condicoes_gerais (Id, DataColeta, Condicoes, Foto1, Foto2, Foto3) VALUES ("
                         + pub.visitasel.ToString() + ", '"
                         + cgeral.datacoleta.ToString("yyyy-MM-dd") + "', '"
                         + Aspas(cgeral.condicoes.Trim()) + "', '";
@@ -636,7 +636,7 @@ namespace QuavoNia
                     }
                 }
                 //exportar dados da visita
-                comando = "UPDATE " + pub.configura.operacional + ".visita SET Feita = 'S', Realizada = '" + System.DateTime.Now.ToString("yyyy-MM-dd") + "' WHERE Id = " + pub.visitasel.ToString() + ";";
+                comando = "UPDATE " + pub.Banco(pub.configura.operacional) + ".visita SET Feita = 'S', Realizada = '" + System.DateTime.Now.ToString("yyyy-MM-dd") + "' WHERE Id = " + pub.visitasel.ToString() + ";";
                 if(!pub.APIExecutar(comando))
                 {
                     erros = erros + Environment.NewLine + pub.erro;
@@ -796,13 +796,13 @@ namespace QuavoNia
                 stream.Dispose();
                 string fotonova = Convert.ToBase64String(fotorecebida);
                 //apagar foto existente
-                if(pub.APIExecutar("DELETE FROM " + pub.configura.operacional + ".visita_fotos WHERE Visita = " + pub.visitasel.ToString() + " AND Seq = " + pub.idfoto.ToString() + ";") == false)
+                if(pub.APIExecutar("DELETE FROM " + pub.Banco(pub.configura.operacional) + ".visita_fotos WHERE Visita = " + pub.visitasel.ToString() + " AND Seq = " + pub.idfoto.ToString() + ";") == false)
                 {
                     pub.Alerta(this, pub.erro);
                     return;
                 }
                 //mandar foto
-                if(pub.APIExecutar("INSERT INTO " + pub.configura.operacional + ".visita_fotos (Id, Visita, Foto, Seq) VALUES (0, "
+                if(pub.APIExecutar("INSERT INTO " + pub.Banco(pub.configura.operacional) + ".visita_fotos (Id, Visita, Foto, Seq) VALUES (0, "
                     + pub.visitasel.ToString() + ", '"
                     + fotonova + "', "
                     + pub.idfoto.ToString() + ");") == false)
@@ -824,14 +824,14 @@ namespace QuavoNia
             {
 
                 //apagar foto existente
-                if (pub.APIExecutar("DELETE FROM " + pub.configura.operacional + ".visita_fotos WHERE Visita = " + pub.visitasel.ToString() + " AND Seq = " + qual.ToString() + ";") == false)
+                if (pub.APIExecutar("DELETE FROM " + pub.Banco(pub.configura.operacional) + ".visita_fotos WHERE Visita = " + pub.visitasel.ToString() + " AND Seq = " + qual.ToString() + ";") == false)
                 {
                     pub.Alerta(this, pub.erro);
                     erros = erros + Environment.NewLine + pub.erro;
                     return;
                 }
                 //mandar foto
-                if (pub.APIExecutar("INSERT INTO " + pub.configura.operacional + ".visita_fotos (Id, Visita, Foto, Seq) VALUES (0, "
+                if (pub.APIExecutar("INSERT INTO " + pub.Banco(pub.configura.operacional) + ".visita_fotos (Id, Visita, Foto, Seq) VALUES (0, "
                     + pub.visitasel.ToString() + ", '"
                     + b64 + "', "
                     + qual.ToString() + ");") == false)

@@ -82,7 +82,7 @@ namespace QuavoNia
                     profnome="",
                 };
                 string comando="SELECT Usuario as id, Nome as nome, Senha as senha, '' as admin, 'eteste' as appliberada FROM "
-                    +pub.configura.administrativo
+                    +pub.Banco(pub.configura.administrativo)
                     +".usuarios WHERE (Login = '"
                     +EscaparTexto(pub.configura.usuario.Trim())
                     +"') AND (Senha = MD5('"

@@ -66,6 +66,12 @@ namespace QuavoNia
             }
         }
 
+        //nome de banco entre crases no comando SQL, como o servidor o lê
+        public static string Banco(string nome)
+        {
+            return "`" + nome.Replace("`", "``") + "`";
+        }
+
         public static async Task<bool> AcessarApi(string envio, int tempo = 0)
         {
             string url = "";
@@ -550,7 +556,7 @@ namespace QuavoNia
             try
             {
                 pub.txtretorno = "";
-                string sql = "SELECT Vendedor as id, Nome AS nome, '' AS CPF, '' AS registro, '' AS telefone1, '' AS Telefone2 FROM " +pub.configura.administrativo+ ".vendedores ORDER BY Nome;";
+                string sql = "SELECT Vendedor as id, Nome AS nome, '' AS CPF, '' AS registro, '' AS telefone1, '' AS Telefone2 FROM " +pub.Banco(pub.configura.administrativo)+ ".vendedores ORDER BY Nome;";
                 string envio = "{ \"funcao\" : \"LER\", \"comando\" : \"" + pub.TextoTo64(sql) + "\" }";
                 Task.Run(() => result = pub.AcessarApi(envio).Result).Wait();
                 if (!result)
