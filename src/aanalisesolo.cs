@@ -32,24 +32,31 @@ namespace QuavoNia
             };
             tgravar = FindViewById<TextView>(Resource.Id.gravar);
             tgravar.Click += delegate {
-                // The collection date is required; a blank or malformed date throws here, nothing
-                // is caught, and nothing is saved.
-                analise.datacoleta = DateTime.Parse(edatacoleta.Text);
-                analise.amostra = ecodcoleta.Text.Trim();
-                analise.localamostra = elocalcoleta.Text.Trim();
-                // A blank analysis date is written as 01/01/1990, which the loading code also uses
-                // as its fallback.
-                if (edataanalise.Text.Trim() == "")
+                try
                 {
-                    edataanalise.Text = "01/01/1990";
+                    // The collection date is required; a blank or malformed date is shown as an
+                    // alert, and nothing is saved.
+                    analise.datacoleta = DateTime.Parse(edatacoleta.Text);
+                    analise.amostra = ecodcoleta.Text.Trim();
+                    analise.localamostra = elocalcoleta.Text.Trim();
+                    // A blank analysis date is written as 01/01/1990, which the loading code also uses
+                    // as its fallback.
+                    if (edataanalise.Text.Trim() == "")
+                    {
+                        edataanalise.Text = "01/01/1990";
+                    }
+                    analise.dataanalise = DateTime.Parse(edataanalise.Text);
+                    analise.analise = eresultado.Text.Trim();
+
+                    // The same call saves both a new record and one that was read back.
+                    bdados.IncluirAnaliseSolo(analise);
+
+                    Finish();
                 }
-                analise.dataanalise = DateTime.Parse(edataanalise.Text);
-                analise.analise = eresultado.Text.Trim();
-
-                // The same call saves both a new record and one that was read back.
-                bdados.IncluirAnaliseSolo(analise);
-
-                Finish();
+                catch (Exception e)
+                {
+                    pub.Alerta(this, e.Message);
+                }
             };
 
             // This runs after the click handlers are attached, so analise is set before any save
@@ -67,13 +74,13 @@ namespace QuavoNia
             }
             else
             {
-                edatacoleta.Text = analise.datacoleta.ToString("dd/MM/yyyy");
+                edatacoleta.Text = analise.datacoleta.ToString("d");
                 ecodcoleta.Text = analise.amostra.Trim();
                 elocalcoleta.Text = analise.localamostra.Trim();
                 
                 try
                 {
-                    edataanalise.Text = analise.dataanalise.ToString("dd/MM/yyyy");
+                    edataanalise.Text = analise.dataanalise.ToString("d");
                 } catch (Exception)
                 {
                     edataanalise.Text = "01/01/1990";

@@ -61,8 +61,8 @@ namespace QuavoNia
             bgravar.Click += delegate {
                 // Nothing is saved until a species has been picked; idsel starts at 0.
                 if (idsel == 0) return;
-                // int.Parse is outside any try, so blank or non-numeric severity throws.
-                int gravidade = int.Parse(egravidade.Text);
+                // A blank or non-numeric severity reads as 0 and is refused below.
+                int.TryParse(egravidade.Text, out int gravidade);
                 // Severity must be 1 to 4; 0 or 5 is refused with an alert.
                 if (gravidade<1 || gravidade>4)
                 {

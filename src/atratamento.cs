@@ -96,7 +96,7 @@ namespace QuavoNia
                     bdados.IncluirTratamento(this.tratamento);
                 }
                 pub.tratamentosel = tratamento.id;
-                eqtdeagua.Text = tratamento.agua.ToString("0,0");
+                eqtdeagua.Text = tratamento.agua.ToString("0.#");
                 eordemagua.Text = tratamento.ordemagua.ToString("0");
                 evazao.Text = tratamento.vazao.ToString("0.000");
                 eunidvazao.Text = tratamento.unidadevazao.Trim();

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Android.Widget;
 using QuavoNia;
 using StandIn;
@@ -83,6 +84,10 @@ public class VisitaTests
         ComDados();
         AbrirVisita();
         Tap("analisesolo");
+        Tap("gravar");
+        Assert.Contains("[dialog]", Tela);
+        Device.Press("OK");
+        Assert.Null(bdados.LerAnaliseVisita(1));
         Type("edit1", "14/12/2026");
         Type("edit2", "A-01");
         Type("edit3", "canto norte");
@@ -92,6 +97,13 @@ public class VisitaTests
         Assert.Equal("A-01", Text("edit2"));
         Assert.Equal("canto norte", Text("edit3"));
         Assert.Equal("01/01/1990", Text("edit4"));
+        // A phone that writes the month first shows and reads the dates its own way.
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
+        Tap("cancelar");
+        Tap("analisesolo");
+        Assert.Equal("12/14/2026", Text("edit1"));
+        Tap("gravar");
+        Assert.Equal(new DateTime(2026, 12, 14), bdados.LerAnaliseVisita(1).datacoleta);
     }
 
     [Fact]
@@ -122,7 +134,7 @@ public class VisitaTests
         Tap("button1");
         HoldItem("listView1", 0);
         Assert.Equal(especie, Text("edit1"));
-        Type("edit2", "5");
+        Type("edit2", "");
         Tap("button2");
         Assert.Contains("Valores válidos para Gravidade: 1/2/3/4...", Tela);
         Device.Press("OK");
@@ -153,12 +165,12 @@ public class VisitaTests
         Type("edit2", "1");
         Tap("button3");
         Assert.Contains("0: Lagartox | Qtde: 1,500 / Ordem: 1", Tela);
-        Type("teqtdeagua", "200");
+        Type("teqtdeagua", "2,5");
         Type("teunidvazao", "L/ha");
         Tap("cepi");
         Tap("bgravar");
         Tap("tratamento");
-        Assert.Equal("200", Text("teqtdeagua"));
+        Assert.Equal("2,5", Text("teqtdeagua"));
         Assert.Equal("L/ha", Text("teunidvazao"));
         Assert.True(((CheckBox)V("cepi")).Checked);
     }
