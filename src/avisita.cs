@@ -746,7 +746,6 @@ namespace QuavoNia
                 if(pub.APILer("SELECT * FROM visita_fotos WHERE Visita = " + pub.visitasel.ToString() + " AND Seq = " + qual.ToString() + ";") == false)
                 {
                     pub.Alerta(this, pub.erro);
-                    return;
                 }
                 
                 visita_fotos foto = bdados.LerFoto(pub.visitasel, qual);

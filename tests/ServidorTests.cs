@@ -145,6 +145,11 @@ public class ServidorTests
         HoldItem("main_lvisitas", 0);
         Assert.Contains("ifoto3 (ImageView) image of 25 bytes", Tela);
         Assert.DoesNotContain("[dialog]", Tela);
+        // Out of reach of the server, the photos on the device still show.
+        Device.Menu("MenuEditaVoltar");
+        pub.configura.servidor = "127.0.0.1:9";
+        HoldItem("main_lvisitas", 0);
+        Assert.Contains("ifoto3 (ImageView) image of 25 bytes", Tela);
     }
 
     [Fact]
