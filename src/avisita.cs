@@ -737,6 +737,7 @@ namespace QuavoNia
             catch (Exception e)
             {
                 msg = e.Message;
+                pub.Alerta(this, msg);
             }
         }
         private async Task MostrarFotos(int qual, string nome)

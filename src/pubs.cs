@@ -132,7 +132,10 @@ namespace QuavoNia
             try
             {
                 envio = "{ \"funcao\" : \"EXECUTAR\", \"comando\" : \"" + TextoTo64(query) + "\" }";
-                Task.Run(() => result = AcessarApi(envio).Result).Wait(240000);
+                if (!Task.Run(() => result = AcessarApi(envio).Result).Wait(240000))
+                {
+                    result = false;
+                }
                 if (!result)
                 {
                     erro = "APIExec... "+erro;
@@ -372,7 +375,7 @@ namespace QuavoNia
         {
             try
             {
-                FileStream fs = new FileStream(onde, FileMode.Create);
+                using FileStream fs = new FileStream(onde, FileMode.Create);
                 bm.Compress(Bitmap.CompressFormat.Png, 100, fs);
                 fs.Close();
                 return(true);
