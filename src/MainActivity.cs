@@ -596,11 +596,8 @@ namespace QuavoNia
             {
                 var status=PermissionStatus.Unknown;
 
-                Task.Run(async () =>
-                {
-                    //verifica se já tenho a liberação concedida pelo usuário
-                    status=await Xamarin.Essentials.Permissions.CheckStatusAsync<Xamarin.Essentials.Permissions.Camera>();
-                }).Wait();
+                //verifica se já tenho a liberação concedida pelo usuário
+                status=await Xamarin.Essentials.Permissions.CheckStatusAsync<Xamarin.Essentials.Permissions.Camera>();
 
                 if( status == PermissionStatus.Granted )
                 {//já liberada, não precisa solicitar
@@ -624,11 +621,8 @@ namespace QuavoNia
             {
                 var status=PermissionStatus.Unknown;
 
-                Task.Run(async () =>
-                {
-                    //verifica se já tenho a liberação concedida pelo usuário
-                    status=await Xamarin.Essentials.Permissions.CheckStatusAsync<Xamarin.Essentials.Permissions.Media>();
-                }).Wait();
+                //verifica se já tenho a liberação concedida pelo usuário
+                status=await Xamarin.Essentials.Permissions.CheckStatusAsync<Xamarin.Essentials.Permissions.Media>();
 
                 if( status == PermissionStatus.Granted )
                 {//já liberada, não precisa solicitar
@@ -651,11 +645,8 @@ namespace QuavoNia
             {
                 var status=PermissionStatus.Unknown;
 
-                Task.Run(async () =>
-                {
-                    //verifica se já tenho a liberação concedida pelo usuário
-                    status=await Xamarin.Essentials.Permissions.CheckStatusAsync<Xamarin.Essentials.Permissions.StorageWrite>();
-                }).Wait();
+                //verifica se já tenho a liberação concedida pelo usuário
+                status=await Xamarin.Essentials.Permissions.CheckStatusAsync<Xamarin.Essentials.Permissions.StorageWrite>();
 
                 if( status == PermissionStatus.Granted )
                 {//já liberada, não precisa solicitar
@@ -678,11 +669,8 @@ namespace QuavoNia
             {
                 var status=PermissionStatus.Unknown;
 
-                Task.Run(async () =>
-                {
-                    //verifica se já tenho a liberação concedida pelo usuário
-                    status=await Xamarin.Essentials.Permissions.CheckStatusAsync<Xamarin.Essentials.Permissions.StorageRead>();
-                }).Wait();
+                //verifica se já tenho a liberação concedida pelo usuário
+                status=await Xamarin.Essentials.Permissions.CheckStatusAsync<Xamarin.Essentials.Permissions.StorageRead>();
 
                 if( status == PermissionStatus.Granted )
                 {//já liberada, não precisa solicitar

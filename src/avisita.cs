@@ -318,8 +318,7 @@ namespace QuavoNia
                 alerta.SetPositiveButton("Exportar", (senderAlert, args) =>
                 {
                     //verificar comando
-                    bool retorno = false;
-                    retorno = ExportarDados().Result;
+                    bool retorno = ExportarDados().Result;
                     if(retorno == false)
                     {
                         return;
