@@ -1,7 +1,7 @@
 // Android host stand-in: the device. It runs the app's activities one callback at a time, as Android's
 // main thread does (what an await hands back to the main thread runs there too, and only that thread
-// may touch the views and dialogs), builds views from the layout and menu XML beside the app, shows dialogs until a
-// button is pressed, answers the camera with a given file, and describes the screen.
+// may touch the views and dialogs), builds views from the layout and menu XML beside the app, shows
+// dialogs until a button is pressed, answers the camera with a given file, and describes the screen.
 using System.Globalization;
 using System.Reflection;
 using System.Text;
@@ -83,12 +83,14 @@ namespace StandIn
         sealed class Looper : SynchronizationContext
         {
             public override void Post(SendOrPostCallback callback, object state) => Enqueue(() => callback(state));
-            public override void OperationStarted() => Interlocked.Increment(ref busy);
-            public override void OperationCompleted()
+            public override void OperationStarted() => Count(+1);
+            public override void OperationCompleted() => Count(-1);
+
+            static void Count(int change)
             {
                 lock (queue)
                 {
-                    busy--;
+                    busy += change;
                     Monitor.PulseAll(queue);
                 }
             }
