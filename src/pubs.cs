@@ -335,12 +335,12 @@ namespace QuavoNia
             try
             {
                 Bitmap rBitmap = Bitmap.CreateBitmap(largura, altura, Bitmap.Config.Argb8888);
-                float xAtual = (float)original.Width;
-                float yAtual = (float)original.Height;
+                float xAtual = original.Width;
+                float yAtual = original.Height;
                 Canvas tela = new Canvas(rBitmap);
-                float ftela = (float)largura / xAtual;
+                float ftela = largura / xAtual;
                 float px = 0;
-                float py = (float)altura - yAtual * ftela;
+                float py = altura - yAtual * ftela;
                 Matrix mMatrix = new Matrix();
                 mMatrix.PostTranslate(px, py);
                 mMatrix.PreScale(ftela, ftela);
